@@ -165,14 +165,6 @@ public class MenuMechMod : MonoBehaviour {
             currentMount.mountedWeapon.transform.localPosition = Vector3.zero;
         }
 
-        currentMount.ReplaceWeapon(currentMount.mountableWeapons[currentSel]);
-        // Lifts the weapon 2.5 units; Update then eases it to its resting height.
-        currentMount.mountedWeapon.transform.localPosition += transform.up * 2.5f;
-
-        descText.text = currentMount.mountedWeapon.GetInfoText();
-
-
-
         // Wraps around: past the last index goes to 0, and below 0 goes to the last index.
         currentSel += val;
 
@@ -183,6 +175,14 @@ public class MenuMechMod : MonoBehaviour {
         if (currentSel < 0) {
             currentSel = currentMount.mountableWeapons.Length - 1;
         }
+
+
+        currentMount.ReplaceWeapon(currentMount.mountableWeapons[currentSel]);
+        // Lifts the weapon 2.5 units; Update then eases it to its resting height.
+        currentMount.mountedWeapon.transform.localPosition += transform.up * 2.5f;
+
+        descText.text = currentMount.mountedWeapon.GetInfoText();
+
 
 
         // A weapon bought before, or priced 0, only needs equipping.
