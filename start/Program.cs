@@ -23,7 +23,7 @@ public static class Program {
 			try {
 				if (!Run(line.Trim().Split(' '), line.Trim())) Console.WriteLine("Not understood: " + line);
 			} catch (Exception e) {
-				Console.WriteLine("Failed: " + (e.InnerException ?? e));
+				Console.WriteLine("Failed: " + (e.InnerException ?? e).Message);
 			}
 			if (!Host.quit) Host.Frame();
 		}

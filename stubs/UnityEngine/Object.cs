@@ -21,7 +21,6 @@ namespace UnityEngine {
 		public static bool operator !=(Object a, Object b) { return !(a == b); }
 		public override bool Equals(object o) { return this == o as Object; }
 		public override int GetHashCode() { return id; }
-		public override string ToString() { return name; }
 
 		public static Object Instantiate(Object original) { return Spawn(original, null, null, null); }
 		public static Object Instantiate(Object original, Vector3 position, Quaternion rotation) { return Spawn(original, position, rotation, null); }
