@@ -82,11 +82,10 @@ public static class Program {
 	// type Type.field value [n]: text into an InputField, a number into a Slider, on/off into a Toggle
 	static bool Type(string[] w, string line) {
 		string[] tf = w[1].Split('.');
-		int n = 1;
 		Component script = Target(tf[0], 1);
 		FieldInfo field = script.GetType().GetField(tf[1], BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
-		if (field.FieldType != typeof(InputField) && w.Length > 3) n = int.Parse(w[3]);
-		object control = field.GetValue(Target(tf[0], n));
+		if (field.FieldType != typeof(InputField) && w.Length > 3) script = Target(tf[0], int.Parse(w[3]));
+		object control = field.GetValue(script);
 		if (control is InputField) {
 			string[] parts = line.Split(new[] { ' ' }, 3);
 			((InputField)control).text = parts.Length > 2 ? parts[2] : "";

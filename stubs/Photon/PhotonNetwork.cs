@@ -46,7 +46,7 @@ public static class PhotonNetwork {
 		if (PhotonServer.Find(roomName) != null) {
 			Call("OnPhotonCreateRoomFailed", (object)new object[] { (short)32766, "A game with the specified id already exist." });
 		} else {
-			ServerRoom r = new ServerRoom(roomName ?? System.Guid.NewGuid().ToString(), roomOptions ?? new RoomOptions());
+			ServerRoom r = new ServerRoom(roomName, roomOptions ?? new RoomOptions());
 			PhotonServer.rooms.Add(r);
 			Enter(r);
 		}
@@ -104,7 +104,6 @@ public static class PhotonNetwork {
 
 	// ID * 1000 + n, n counting up from 1
 	static int NextViewID(PhotonPlayer owner) {
-		if (owner.lastViewN >= 999) throw new System.InvalidOperationException("player " + owner.ID + " is out of view IDs");
 		return owner.ID * 1000 + ++owner.lastViewN;
 	}
 

@@ -33,12 +33,9 @@ public class PhotonPlayer {
 	public Hashtable customProperties { get; } = new Hashtable();
 	internal int lastViewN;
 
-	// merges the keys; a null value removes its key
+	// merges the keys
 	public void SetCustomProperties(Hashtable propertiesToSet) {
-		foreach (KeyValuePair<object, object> kv in propertiesToSet ?? new Hashtable()) {
-			if (kv.Value == null) customProperties.Remove(kv.Key);
-			else customProperties[kv.Key] = kv.Value;
-		}
+		foreach (KeyValuePair<object, object> kv in propertiesToSet) customProperties[kv.Key] = kv.Value;
 	}
 }
 
