@@ -48,8 +48,11 @@ public static class Program {
 			case "leave": PhotonServer.Leave(w[1]); return true;
 			case "enemy": PhotonServer.Instantiate(w[1], w[2], new Vector3(Num(w[3]), 0, Num(w[4])), Quaternion.identity); return true;
 			case "hit":
-				// that player's shot lands on our cockpit, as their weapon would through the RPC
-				Camera.main.GetComponent<UserCam>().targetMech.damageCockpit.TakeDamage(int.Parse(w[2]), w[1]);
+				// that player's shot lands on our cockpit, legs or the weapon on a mount, as their weapon would through the RPC
+				MechController mech = Camera.main.GetComponent<UserCam>().targetMech;
+				DamageHandler part = w.Length < 4 ? mech.damageCockpit : w[3] == "legs" ? mech.damageLegs
+					: mech.GetComponentsInChildren<MechWeaponMount>().First(m => m.mountName == w[3]).mountedWeapon.GetComponentInChildren<DamageHandler>();
+				part.TakeDamage(int.Parse(w[2]), w[1]);
 				return true;
 			case "server": PhotonServer.SetOnline(w[1] == "on"); return true;
 		}
@@ -108,6 +111,9 @@ public static class Program {
 		foreach (Slider s in UnityEngine.Object.FindObjectsOfType<Slider>()) Console.WriteLine("  " + s.name + ": " + s.value.ToString("0.##"));
 		foreach (Button b in UnityEngine.Object.FindObjectsOfType<Button>()) Console.WriteLine("  " + b.name + (b.interactable ? "" : " (greyed)"));
 		foreach (string d in Host.drawn) Console.WriteLine("  GUI: " + d);
+		foreach (TextMesh t in UnityEngine.Object.FindObjectsOfType<TextMesh>()) Console.WriteLine("  " + t.name + ": " + t.text);
+		foreach (ParticleSystem p in UnityEngine.Object.FindObjectsOfType<ParticleSystem>().Where(p => p.IsAlive(false))) Console.WriteLine("  particles " + p.name + " at " + p.transform.position);
+		foreach (Light l in UnityEngine.Object.FindObjectsOfType<Light>()) Console.WriteLine("  light " + l.name + " at " + l.transform.position + ": " + (l.enabled ? "on" : "off"));
 		if (Camera.main != null) Console.WriteLine("  camera at " + Camera.main.transform.position);
 		foreach (MechController m in UnityEngine.Object.FindObjectsOfType<MechController>().Where(m => m.enabled)) {
 			string pilot = m.photonView.owner == null ? m.name : m.photonView.owner.name;

@@ -83,7 +83,8 @@ namespace UnityEngine {
 			Object o = value as Object;
 			if ((object)o != null) return map.ContainsKey(o) ? map[o] : o;
 			Array a = value as Array;
-			if (a == null) return value;
+			// a list or a dictionary is the copy's own
+			if (a == null) return value is ICollection ? Activator.CreateInstance(value.GetType(), value) : value;
 			a = (Array)a.Clone();
 			for (int i = 0; i < a.Length; i++) a.SetValue(Remap(a.GetValue(i), map), i);
 			return a;
