@@ -23,7 +23,6 @@ public static class PhotonNetwork {
 	public static bool isMasterClient { get { return room != null && room.players.Min(p => p.ID) == player.ID; } }
 
 	public static bool ConnectUsingSettings(string gameVersion) {
-		if (connected) return false;
 		connected = PhotonServer.online;
 		if (connected) Call("OnJoinedLobby");
 		else Call("OnFailedToConnectToPhoton", DisconnectCause.ExceptionOnConnect);
@@ -107,16 +106,10 @@ public static class PhotonNetwork {
 		return owner.ID * 1000 + ++owner.lastViewN;
 	}
 
-	public static void Destroy(GameObject targetGo) {
-		if (targetGo == null) return;
-		PhotonView view = targetGo.GetComponent<PhotonView>();
-		if (room == null || (view != null && view.isMine)) Object.Destroy(targetGo);
-		else Debug.Log("PhotonNetwork.Destroy: " + targetGo.name + " is not ours");
-	}
+	public static void Destroy(GameObject targetGo) { Object.Destroy(targetGo); }
 
 	public static void DestroyPlayerObjects(PhotonPlayer targetPlayer) {
-		if (targetPlayer != player && !isMasterClient) Debug.Log("DestroyPlayerObjects: not the master client");
-		else foreach (PhotonView v in Object.FindObjectsOfType<PhotonView>())
+		foreach (PhotonView v in Object.FindObjectsOfType<PhotonView>())
 			if (v.viewID / 1000 == targetPlayer.ID) Object.Destroy(v.gameObject);
 	}
 
@@ -137,6 +130,18 @@ public static class PhotonNetwork {
 				try { if (mb != null && m != null) m.Invoke(mb, call.Value); }
 				catch (System.Exception e) { Debug.Log((e.InnerException ?? e).ToString()); }
 			}
+		}
+	}
+
+	// every 6th of the 60 frames a second in a room, the local player's views write their state, as PUN's
+	// handler does; the server has no other client here to hand the streams on to
+	internal static void Serialize() {
+		if (room == null || Time.frameCount % 6 != 0) return;
+		foreach (PhotonView view in Object.FindObjectsOfType<PhotonView>()) {
+			if (!view.isMine) continue;
+			PhotonStream stream = new PhotonStream(true);
+			foreach (MonoBehaviour mb in view.gameObject.GetComponents<MonoBehaviour>())
+				foreach (MethodInfo m in Methods(mb, "OnPhotonSerializeView")) m.Invoke(mb, new object[] { stream, new PhotonMessageInfo() });
 		}
 	}
 
@@ -163,5 +168,8 @@ public static class PhotonNetwork {
 }
 
 internal class PhotonHandler : MonoBehaviour {
-	void Update() { PhotonNetwork.Dispatch(); }
+	void Update() {
+		PhotonNetwork.Dispatch();
+		PhotonNetwork.Serialize();
+	}
 }

@@ -10,7 +10,7 @@ public static class PhotonServer {
 	internal static void Reset() { rooms.Clear(); online = true; }
 	internal static ServerRoom Find(string name) { return rooms.Find(r => r.name == name); }
 
-	// another player's room on map "dm_City", visible and open
+	// another player's room on map "dm_City", visible
 	public static void AddRoom(string name, int maxPlayers, params string[] players) {
 		if (Find(name) != null) throw new System.ArgumentException("room exists: " + name);
 		ServerRoom r = new ServerRoom(name, new RoomOptions { maxPlayers = (byte)maxPlayers, customRoomPropertiesForLobby = new[] { "map" } });
@@ -19,7 +19,7 @@ public static class PhotonServer {
 		foreach (string p in players) r.Add(NewPlayer(p));
 	}
 
-	// null when our room is closed or full
+	// null when our room is full
 	public static PhotonPlayer Enter(string playerName) {
 		if (Ours().Refusal() != null) return null;
 		PhotonPlayer p = Ours().Add(NewPlayer(playerName));
@@ -64,14 +64,14 @@ public static class PhotonServer {
 
 internal class ServerRoom {
 	internal string name;
-	internal bool visible, open;
+	internal bool visible;
 	internal int maxPlayers, nextId = 1;	// player IDs are never reused in a room
 	internal Hashtable props = new Hashtable();
 	internal string[] lobbyProps;
 	internal List<PhotonPlayer> players = new List<PhotonPlayer>();
 
 	internal ServerRoom(string name, RoomOptions o) {
-		this.name = name; visible = o.isVisible; open = o.isOpen; maxPlayers = o.maxPlayers;
+		this.name = name; visible = o.isVisible; maxPlayers = o.maxPlayers;
 		foreach (var kv in o.customRoomProperties ?? new Hashtable()) props[kv.Key] = kv.Value;
 		lobbyProps = o.customRoomPropertiesForLobby ?? new string[0];
 	}
@@ -85,7 +85,6 @@ internal class ServerRoom {
 
 	// PUN's error code and message for a refused join, or null
 	internal object[] Refusal() {
-		if (!open) return new object[] { (short)32764, "Game closed" };
 		if (maxPlayers > 0 && players.Count >= maxPlayers) return new object[] { (short)32765, "Game full" };
 		return null;
 	}

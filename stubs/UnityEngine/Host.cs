@@ -138,8 +138,7 @@ namespace UnityEngine {
 		}
 
 		internal static IEnumerable<Object> Find(Type type) {
-			IEnumerable<Object> all = objects.Where(g => g.activeInHierarchy && !g.destroyed);
-			return type == typeof(GameObject) ? all : all.SelectMany(g => ((GameObject)g).components.Where(c => type.IsInstanceOfType(c)));
+			return objects.Where(g => g.activeInHierarchy && !g.destroyed).SelectMany(g => g.components.Where(c => type.IsInstanceOfType(c)));
 		}
 
 		// every object but those kept is destroyed, then the scene is built

@@ -168,7 +168,6 @@ namespace UnityEngine {
 		internal static System.Random rng = new System.Random();
 		// the upper bound is excluded
 		public static int Range(int min, int max) { return max <= min ? min : rng.Next(min, max); }
-		public static float Range(float min, float max) { return min + (float)rng.NextDouble() * (max - min); }
 		public static float value { get { return (float)rng.NextDouble(); } }
 	}
 }

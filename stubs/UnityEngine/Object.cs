@@ -27,7 +27,7 @@ namespace UnityEngine {
 
 		// copies the hierarchy into the scene; beforeAwake sees the copy before any Awake runs
 		internal static GameObject Spawn(Object original, Vector3? position, Quaternion? rotation, Action<GameObject> beforeAwake) {
-			GameObject source = original is Component ? ((Component)original).gameObject : (GameObject)original;
+			GameObject source = (GameObject)original;
 			Dictionary<Object, Object> map = new Dictionary<Object, Object>();
 			GameObject copy = CopyTree(source, null, map);
 			foreach (KeyValuePair<Object, Object> pair in map) {
@@ -96,8 +96,7 @@ namespace UnityEngine {
 		}
 
 		public static void DontDestroyOnLoad(Object target) {
-			GameObject go = target is Component ? ((Component)target).gameObject : target as GameObject;
-			go.transform.root.gameObject.keep = true;
+			((GameObject)target).transform.root.gameObject.keep = true;
 		}
 
 		public static T FindObjectOfType<T>() where T : Object { return (T)FindObjectOfType(typeof(T)); }
@@ -194,7 +193,7 @@ namespace UnityEngine {
 		internal GameObject owner;
 		public GameObject gameObject { get { return owner; } internal set { owner = value; } }
 		public Transform transform { get { return owner.transform; } }
-		public override string name { get { return owner.name; } set { owner.name = value; } }
+		public override string name { get { return owner.name; } }
 
 		public Rigidbody rigidbody { get { return GetComponent<Rigidbody>(); } }
 		public AudioSource audio { get { return GetComponent<AudioSource>(); } }
@@ -203,7 +202,6 @@ namespace UnityEngine {
 		public ParticleSystem particleSystem { get { return GetComponent<ParticleSystem>(); } }
 
 		public T GetComponent<T>() where T : Component { return owner.GetComponent<T>(); }
-		public T[] GetComponents<T>() where T : Component { return owner.GetComponents<T>(); }
 		public T GetComponentInChildren<T>() where T : Component { return owner.GetComponentInChildren<T>(); }
 		public T[] GetComponentsInChildren<T>(bool includeInactive = false) where T : Component { return owner.GetComponentsInChildren<T>(includeInactive); }
 
@@ -245,11 +243,11 @@ namespace UnityEngine {
 		}
 
 		// calls the message by reflection, public or not; an exception is printed and play goes on
-		internal void Send(string message, params object[] args) {
+		internal void Send(string message) {
 			MethodInfo m = FindMethod(GetType(), message);
-			if (m == null || m.GetParameters().Length != args.Length) return;
+			if (m == null || m.GetParameters().Length != 0) return;
 			try {
-				m.Invoke(this, args);
+				m.Invoke(this, null);
 			} catch (TargetInvocationException e) {
 				Debug.Log("Exception in " + GetType().Name + "." + message + ": " + e.InnerException);
 			}

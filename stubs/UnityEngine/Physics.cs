@@ -12,11 +12,10 @@ namespace UnityEngine {
 	}
 
 	public class Collider : Component {
-		public Vector3 center;
 		public Vector3 size = Vector3.one;
 
-		internal Vector3 Min { get { return transform.TransformPoint(center) - size * 0.5f; } }
-		internal Vector3 Max { get { return transform.TransformPoint(center) + size * 0.5f; } }
+		internal Vector3 Min { get { return transform.position - size * 0.5f; } }
+		internal Vector3 Max { get { return transform.position + size * 0.5f; } }
 	}
 
 	public enum ForceMode { Impulse }
