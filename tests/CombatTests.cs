@@ -1,6 +1,5 @@
 // Jobs 7 (firing) and 8 (damage and death), and the rules they rest on.
 using System.Linq;
-using System.Reflection;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
@@ -9,7 +8,14 @@ public class CombatTests : Play {
 	static WeaponFireButton Button(string mount) { return Object.FindObjectsOfType<WeaponFireButton>().First(b => b.mountName == mount); }
 	static void Hold(string mount, bool on) { Button(mount).GetComponent<Toggle>().isOn = on; }
 	static MechWeapon Gun(MechController m, string mount) { return m.GetComponentsInChildren<MechWeaponMount>().First(x => x.mountName == mount).mountedWeapon; }
-	static void Shots(MechWeapon w, int n) { while (w.rounds - w.GetRemainingBullets() < n) Host.Frame(); }
+
+	// plays frames until the weapon has fired n rounds of its magazine, for at most 10 s
+	static void Shots(MechWeapon w, int n) {
+		for (int frame = 0; w.rounds - w.GetRemainingBullets() < n; frame++) {
+			Assert.True(frame < 600, "the weapon stopped firing");
+			Host.Frame();
+		}
+	}
 
 	[Fact]
 	public void Job7_HoldingFireShootsTracersAtTheTarget() {
@@ -27,8 +33,6 @@ public class CombatTests : Play {
 	[Fact]
 	public void Job8_DestroyedCockpitKillsAndReturnsToTheClassScreen() {
 		MechController me = Spawn();
-		Enemy("Bob", 40, 80);
-		Host.Frame();
 		me.damageCockpit.TakeDamage(100, "Bob");
 		Host.Frame();
 		Assert.StartsWith("<color=red>Bob</color> destroyed <color=\"red\">Pilot</color>\n", Find<Logic>().txtEvent.text);
@@ -109,22 +113,15 @@ public class CombatTests : Play {
 		Assert.False(Button("Mount_Weapon_L").transform.GetChild(0).gameObject.activeSelf);
 	}
 
-	static void Sync(DamageHandler d, PhotonStream s) {
-		typeof(DamageHandler).GetMethod("OnPhotonSerializeView", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(d, new object[] { s, new PhotonMessageInfo() });
-	}
-
 	[Fact]
 	public void DamageHandler_OwnersHealthWinsInTheStream() {
 		MechController me = Spawn(), bob = Enemy("Bob", 40, 80);
 		me.damageCockpit.TakeDamage(40, "Bob");
-		PhotonStream s = new PhotonStream(true);
-		Sync(bob.damageCockpit, s);
-		Sync(me.damageCockpit, s);
-		s.isWriting = false;
-		Sync(me.damageCockpit, s);
-		Sync(bob.damageCockpit, s);
-		Assert.Equal(60, me.damageCockpit.currentHealth);
+		// another client's copy takes the owner's value; a part of the owner's keeps its own
+		Stream(me.damageCockpit, bob.damageCockpit);
+		Stream(me.damageCockpit, me.damageLegs);
 		Assert.Equal(60, bob.damageCockpit.currentHealth);
+		Assert.Equal(80, me.damageLegs.currentHealth);
 	}
 
 	[Fact]

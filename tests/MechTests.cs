@@ -1,5 +1,4 @@
 // Jobs 4 to 6: the mech class, the loadout, piloting.
-using System.Linq;
 using UnityEngine;
 using Xunit;
 using Object = UnityEngine.Object;
@@ -18,7 +17,8 @@ public class MechTests : Play {
 		Host.Frame();
 		Assert.NotEqual(before, preview.transform.rotation);
 		menu.Select();
-		Assert.True(Find<MenuMechMod>().gameObject.activeSelf);
+		Assert.Null(Find<MenuMechClass>());
+		Assert.True(Find<MenuMechMod>().buttonWepShRight.interactable);
 
 		Level("dm_City");
 		Host.Frame();
@@ -104,12 +104,10 @@ public class MechTests : Play {
 		Assert.Equal(0, mech.transform.position.y);
 
 		MechController enemy = Enemy("Bob", 40, 90);
-		mech.upperMech.transform.rotation = Quaternion.identity;
 		Host.Frame();
 		Assert.Same(enemy, mech.targetMech);
 		Assert.Equal(enemy.transform.position + 3 * Vector3.up, mech.aimingPosition);
 
-		PhotonStream stream = new PhotonStream(true);
 		Stream(mech, enemy);
 		Assert.Equal(mech.aimingPosition, enemy.aimingPosition);
 	}
@@ -135,10 +133,10 @@ public class MechTests : Play {
 		MechController mech = Spawn();
 		Host.Press("Jump");
 		Host.Play(0.5f);
-		float y = mech.transform.position.y;
 		Host.Press("Jump");
-		Host.Frame();
-		Assert.True(mech.transform.position.y < y + 1);
+		Host.Play(0.5f);
+		// one jump's height after a second: a jump in the air would add another 10
+		Assert.InRange(mech.transform.position.y, 14, 16);
 
 		MechController side = Enemy("Bob", 80, 50);
 		MechController front = Enemy("Cat", 45, 120);

@@ -13,8 +13,11 @@ public class MenuTests : Play {
 		string printed = Printed(() => Host.Play(0.2f));
 		Assert.Equal(SleepTimeout.NeverSleep, Screen.sleepTimeout);
 		Assert.Equal("Menu", Host.level);
-		Assert.Equal(1, PlayerPrefs.GetInt("_ad_preload"));
 		Assert.Contains("screen MainMenu", printed);
+		// the first mech class screen skips its interstitial, the one after a death shows one
+		Assert.DoesNotContain("interstitial", Printed(() => Spawn()));
+		Find<Logic>().ChangeMech();
+		Assert.Contains("interstitial", Printed(() => Host.Play(3.3f)));
 	}
 
 	[Fact]
