@@ -34,7 +34,7 @@ public class Bullet : MonoBehaviour {
 			// Sitting 0.05 off the surface along the normal, turned 180 degrees, the impact
 			// particles face away from the wall.
 			transform.position = rayHit.point + rayHit.normal * 0.05f;
-			transform.rotation *= Quaternion.AngleAxis(180f, transform.up);
+			transform.rotation *= Quaternion.AngleAxis(180f, Vector3.up);
 			
 			// Without a collider there are no particles and no sound.
 			if (rayHit.collider != null) {

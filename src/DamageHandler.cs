@@ -89,6 +89,7 @@ public class DamageHandler : Photon.MonoBehaviour {
 	
 	public void Reset() {
 		currentHealth = StartHealth;
+		reported = false;
 	}
 	
 	public bool IsDestroyed() {

@@ -164,7 +164,7 @@ public class MechController : Photon.MonoBehaviour
 
 			animator.speed = targetSpeed;
 
-			if (Mathf.Abs (transform.rotation.eulerAngles.y - dirRot.eulerAngles.y) < ToleratedRotDiff) {
+			if (Mathf.Abs (Mathf.DeltaAngle (transform.rotation.eulerAngles.y, dirRot.eulerAngles.y)) < ToleratedRotDiff) {
 				//move the rigid body, rotation of the mech determines the direction
 				rigidbody.MovePosition (rigidbody.position + transform.forward * targetSpeed * MovementSpeed * Time.deltaTime);
 			}

@@ -49,7 +49,7 @@ public class Rocket : MonoBehaviour {
             gameObject.SetActive (false);
 
         } else {
-            transform.position += transform.forward * Time.fixedDeltaTime * TravelTime;
+            transform.position += transform.forward * Time.deltaTime * TravelTime;
         }
     }
 

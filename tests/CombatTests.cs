@@ -88,7 +88,9 @@ public class CombatTests : Play {
 		Hold("Mount_Rockets_L", true);
 		Host.Frame();
 		Hold("Mount_Rockets_L", false);
-		Host.Play(1);
+		Host.Play(0.2f);
+		Assert.InRange(Find<Rocket>().transform.position.z, 54.5f, 55.5f);	// 75 units a second
+		Host.Play(0.8f);
 		Assert.Equal(new float[] { 75, 55, 75 }, new[] { bob.damageCockpit.currentHealth, bob.damageLegs.currentHealth, carl.damageCockpit.currentHealth });
 		Assert.Equal(8, PlayerStats.GetCredits());
 		Assert.Null(Find<Rocket>());

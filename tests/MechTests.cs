@@ -90,10 +90,18 @@ public class MechTests : Play {
 	[Fact]
 	public void PilotingMovesTurnsJumpsTargetsAndStreams() {
 		MechController mech = Spawn();
+		// the upper body turned to 10 degrees: the legs follow it
+		Host.Drag(0.04f);
 		Host.Stick(0, 1);
 		Host.Play(1);
-		Host.Stick(0, 0);
 		Assert.InRange(mech.transform.position.z, 45, 47);
+		// to 350 degrees, 20 off the legs across north: they walk on while turning
+		Host.Drag(-0.08f);
+		Host.Frame();
+		float z = mech.transform.position.z;
+		Host.Play(0.05f);
+		Host.Stick(0, 0);
+		Assert.True(mech.transform.position.z - z > 0.25f);
 		Host.Drag(0.5f);
 		Host.Play(0.1f);
 		Assert.NotEqual(0, mech.upperMech.transform.rotation.eulerAngles.y);

@@ -147,6 +147,8 @@ namespace UnityEngine {
 		public static float Atan2(float y, float x) { return (float)Math.Atan2(y, x); }
 		public static float Clamp(float v, float min, float max) { return v < min ? min : v > max ? max : v; }
 		public static float Clamp01(float v) { return Clamp(v, 0, 1); }
+		// the shortest turn from one angle to another, from -180 to 180
+		public static float DeltaAngle(float from, float to) { return ((to - from) % 360 + 540) % 360 - 180; }
 	}
 
 	public struct Color {
