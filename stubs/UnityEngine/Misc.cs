@@ -9,7 +9,6 @@ namespace UnityEngine {
 	public static class Time {
 		public static float deltaTime { get { return 1f / 60; } }
 		public static float smoothDeltaTime { get { return deltaTime; } }
-		public static float fixedDeltaTime { get { return 0.02f; } }
 		public static int frameCount { get; internal set; }
 		public static float time { get; internal set; }
 	}
