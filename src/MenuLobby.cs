@@ -26,7 +26,7 @@ public class MenuLobby : MonoBehaviour {
 
 
     void Start() {
-        // Buttons stay hidden until the first room list is shown, because ChckRooms turns them
+        // Buttons stay hidden until the first room list is shown, because CheckRooms turns them
         // back on.
         for (int i = 0; i < buttons.Length; i++) {
             buttons[i].gameObject.SetActive(false);
@@ -51,7 +51,7 @@ public class MenuLobby : MonoBehaviour {
         }
 
         // enable playing during screensaver / sleepmod
-        Screen.sleepTimeout = (int) SleepTimeout.NeverSleep;
+        Screen.sleepTimeout = SleepTimeout.NeverSleep;
 
 
         // init score
@@ -72,13 +72,13 @@ public class MenuLobby : MonoBehaviour {
 
     private void OnJoinedLobby() {
         // Delays the first read by 1 s so the lobby's room list has time to arrive.
-        Invoke("ChckRooms", 1f);
+        Invoke("CheckRooms", 1f);
     }
 
     /// <summary>
     /// Reschedules itself: after 5 s when the list is empty, otherwise after 30 s.
     /// </summary>
-    private void ChckRooms() {
+    private void CheckRooms() {
         // clear old list
         for (int i = 0; i < listContent.transform.childCount; i++) {
             Destroy(listContent.transform.GetChild(i).gameObject);
@@ -117,12 +117,12 @@ public class MenuLobby : MonoBehaviour {
         if (roomCount <= 0) {
             txtStatus.text = "- server list empty -";
 
-            Invoke("ChckRooms", 5f);
+            Invoke("CheckRooms", 5f);
         }
         else {
             txtStatus.text = roomCount + " game(s) found";
 
-            Invoke("ChckRooms", 30f);
+            Invoke("CheckRooms", 30f);
         }
 
         for (int i = 0; i < buttons.Length; i++) {
@@ -163,9 +163,9 @@ public class MenuLobby : MonoBehaviour {
         // reported through OnPhotonCreateRoomFailed.
         foreach (RoomInfo gameInfo in PhotonNetwork.GetRoomList()) {
             if (gameInfo.name == roomName) {
-                ChckRooms();
+                CheckRooms();
 
-                // Set after ChckRooms, which would otherwise overwrite this message and which
+                // Set after CheckRooms, which would otherwise overwrite this message and which
                 // turns the buttons back on.
                 txtStatus.text = "Error: Room already exists";
                 return;
@@ -209,7 +209,7 @@ public class MenuLobby : MonoBehaviour {
         txtStatus.text = "Error: Joining (Game full?)";
 
         // The refresh 2 s later also turns the buttons back on.
-        Invoke("ChckRooms", 2f);
+        Invoke("CheckRooms", 2f);
     }
 
     private void OnConnectionFail(DisconnectCause cause) {
