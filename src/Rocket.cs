@@ -6,7 +6,7 @@ public class Rocket : MonoBehaviour {
     public int damage;
 
     private TrailRenderer trailRenderer;
-    private float TravelTime = 75f;
+    private float TravelSpeed = 75f;
     private EffectHelper effectHelper;
 
     private string playerName;  // for attribution of damage
@@ -49,7 +49,7 @@ public class Rocket : MonoBehaviour {
             gameObject.SetActive (false);
 
         } else {
-            transform.position += transform.forward * Time.deltaTime * TravelTime;
+            transform.position += transform.forward * Time.deltaTime * TravelSpeed;
         }
     }
 
