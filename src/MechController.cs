@@ -79,10 +79,10 @@ public class MechController : Photon.MonoBehaviour
 			isGrounded = Physics.Raycast (transform.position, -Vector3.up, 2.5f);
 			MechController[] mechs = GameObject.FindObjectsOfType<MechController> ();
 			targetMech = null;
-			float bestDiff = float.MinValue;
+			float bestScore = float.MinValue;
 
 
-			float bestMag = float.MinValue;
+			float score = float.MinValue;
 
 			for (int i=0; i<mechs.Length; i++)
 			{
@@ -91,14 +91,14 @@ public class MechController : Photon.MonoBehaviour
 				if (mechs[i].damageCockpit.IsDestroyed())
 					continue;
 
-				Vector3 ccDir = (mechs[i].transform.position - upperMech.transform.position) ;
-				ccDir.y = 0;
-				ccDir.Normalize ();
-				float ccDot = Vector3.Dot (upperMech.transform.forward, ccDir);
-				bestMag = ccDir.sqrMagnitude * ccDot;
-				if (bestMag >= bestDiff) {
-					bestTargetingAngle = ccDot;
-					bestDiff = bestMag;
+				Vector3 dir = mechs[i].transform.position - upperMech.transform.position;
+				dir.y = 0;
+				dir.Normalize ();
+				float dot = Vector3.Dot (upperMech.transform.forward, dir);
+				score = dir.sqrMagnitude * dot;
+				if (score >= bestScore) {
+					bestTargetingAngle = dot;
+					bestScore = score;
 					targetMech = mechs [i];
 				}
 			}
@@ -204,9 +204,9 @@ public class MechController : Photon.MonoBehaviour
 			Quaternion rigTrans = (Quaternion) stream.ReceiveNext ();
 			Quaternion upTrans = (Quaternion) stream.ReceiveNext ();
 			Vector3 aimPosNetwork = (Vector3)stream.ReceiveNext();
-			rigidbody.position = (Vector3.Lerp(rigidbody.position, transPos, 10*Time.deltaTime));
-			rigidbody.rotation = (Quaternion.Lerp(rigidbody.rotation, rigTrans, 10*Time.deltaTime));
-			upperMech.transform.rotation = (Quaternion.Lerp(upperMech.transform.rotation, upTrans, 50*Time.deltaTime));
+			rigidbody.position = Vector3.Lerp(rigidbody.position, transPos, 10*Time.deltaTime);
+			rigidbody.rotation = Quaternion.Lerp(rigidbody.rotation, rigTrans, 10*Time.deltaTime);
+			upperMech.transform.rotation = Quaternion.Lerp(upperMech.transform.rotation, upTrans, 50*Time.deltaTime);
 			aimingPosition = aimPosNetwork;
 			inputMove = (float) stream.ReceiveNext ();
 			inputRotate = (float) stream.ReceiveNext ();
@@ -273,9 +273,9 @@ public class MechController : Photon.MonoBehaviour
 	IEnumerator Respawn()
 	{
 		yield return new WaitForSeconds (3.25f);
-		((Camera.main.GetComponent<UserCam>())).targetMech = null;
+		Camera.main.GetComponent<UserCam>().targetMech = null;
 		Logic logic = Camera.main.GetComponent<Logic>();
-		Camera.main.GetComponent<Logic>().menuMechClass.Show();
+		logic.menuMechClass.Show();
 		Camera.main.transform.position = logic.startupPos;
 		Camera.main.transform.rotation = logic.startupRot;
 		logic.panelGame.SetActive(false);
@@ -290,7 +290,7 @@ public class MechController : Photon.MonoBehaviour
 		mechDisplay.Hide();
 		damageCockpit.currentHealth = 0;
 		damageLegs.currentHealth = 0;
-		effectHelper.EmitMechExplosion(transform.position + Vector3.up * 0.0f, 1);
+		effectHelper.EmitMechExplosion(transform.position, 1);
 
 		isAlive = false;
 		animator.speed = 0.8f;
