@@ -25,8 +25,6 @@ public class UserCam : MonoBehaviour {
 	/// </summary>
 	void LateUpdate () {
 		if (targetMech==null)return;
-		Vector3 pos=targetMech.transform.position;
-		pos.y+=30f;
 		health.value=targetMech.damageCockpit.Percent();
 		healthLegs.value=targetMech.damageLegs.Percent();
 		// Stats refresh every 60 frames, about once a second at 60 fps.
@@ -80,7 +78,7 @@ public class UserCam : MonoBehaviour {
 			}
 		}else{
 			healthEnemy.gameObject.SetActive(false);
-			txtEnemyRange.text=("---");
+			txtEnemyRange.text="---";
 			arrowImage.enabled=false;
 
 		}
@@ -92,19 +90,17 @@ public class UserCam : MonoBehaviour {
 		if (targetMech.bestTargetingAngle<0.6f)return;
 
 		int size=80;
-		int w2=size;
-		int h2=size;
-		Vector3 editRect=Camera.main.WorldToScreenPoint(targetMech.aimingPosition);
-		float yPercent=editRect.y/Screen.height;
+		Vector3 screenPos=Camera.main.WorldToScreenPoint(targetMech.aimingPosition);
+		float yPercent=screenPos.y/Screen.height;
 		// Keeps the crosshair between 24% and 80% of screen height.
 		if (yPercent>(1f-0.2f)){
-			editRect.y=(1f-0.2f)*Screen.height;
+			screenPos.y=(1f-0.2f)*Screen.height;
 		}else if (yPercent<0.24f){
-			editRect.y=0.24f*Screen.height;
+			screenPos.y=0.24f*Screen.height;
 		}
-		GUI.color=(Color.red);
+		GUI.color=Color.red;
 		// GUI Y runs top-down, so the screen Y is flipped. On a 1000-pixel screen, an aim point at
 		// y=900 clamps to 800 and is drawn at top 160.
-		GUI.DrawTexture(new Rect(Screen.width/2f-size/2f,Screen.height-editRect.y-w2/2f,size,size),crosshair);
+		GUI.DrawTexture(new Rect(Screen.width/2f-size/2f,Screen.height-screenPos.y-size/2f,size,size),crosshair);
 	}
 }
