@@ -13,7 +13,6 @@ public class UserInput : MonoBehaviour {
         // A touch zone named "SCREEN" must exist on the TouchController.
         touchZoneScreen=touchCtrl.GetZone("SCREEN");
 	}
-	int dbgI=0;
 	// Update is called once per frame
 	void Update () {
 		// Only the owning client turns input into mech commands.
@@ -23,7 +22,7 @@ public class UserInput : MonoBehaviour {
 		mechController.inputRotate=CFInput.GetAxis("Horizontal");
         // Horizontal drag is in normalized screen units, so a drag across half the screen width
         // gives 75.
-        mechController.inputAim=(touchZoneScreen.GetUniDragDelta(TouchCoordSys.NormalizedScreen, true).x)*150;
+        mechController.inputAim=touchZoneScreen.GetUniDragDelta(TouchCoordSys.NormalizedScreen, true).x*150;
 		// GetButtonDown gives one jump per press, not one per held frame.
 		if (CFInput.GetButtonDown("Jump")){
 			mechController.Jump();
