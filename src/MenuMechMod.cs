@@ -41,10 +41,7 @@ public class MenuMechMod : MonoBehaviour {
                 currentMount.mountedWeapon.transform.localPosition = Vector3.MoveTowards(currentMount.mountedWeapon.transform.localPosition, Vector3.zero, Time.deltaTime * 10);
             }
             else {
-                Vector3 tmpPos = Vector3.zero;
-                tmpPos.y = 2f;
-
-                currentMount.mountedWeapon.transform.localPosition = Vector3.MoveTowards(currentMount.mountedWeapon.transform.localPosition, tmpPos, Time.deltaTime * 10);
+                currentMount.mountedWeapon.transform.localPosition = Vector3.MoveTowards(currentMount.mountedWeapon.transform.localPosition, Vector3.up * 2f, Time.deltaTime * 10);
             }
         }
 
@@ -308,7 +305,7 @@ public class MenuMechMod : MonoBehaviour {
         // spawn new
         currentMech = ((GameObject)GameObject.Instantiate(Resources.Load<GameObject>(PlayerPrefs.GetString("MechClass")), new Vector3(250.7f, 59.2f, 113.4f), Quaternion.identity)).GetComponent<MechController>();
 
-        currentMech.gameObject.GetComponent<MechController>().enabled = false;
+        currentMech.enabled = false;
         currentMech.GetComponentInChildren<MechDisplay>().Hide();
         currentMech.rigidbody.isKinematic = true;
 
