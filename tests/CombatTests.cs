@@ -1,4 +1,4 @@
-// Jobs 7 (firing) and 8 (damage and death), and the rules they rest on.
+// Firing, damage and death, and the rules they rest on.
 using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;
@@ -18,7 +18,7 @@ public class CombatTests : Play {
 	}
 
 	[Fact]
-	public void Job7_HoldingFireShootsTracersAtTheTarget() {
+	public void HoldingFireShootsTracersAtTheTarget() {
 		Spawn();
 		MechController bob = Enemy("Bob", 40, 80);
 		Host.Frame();
@@ -31,7 +31,7 @@ public class CombatTests : Play {
 	}
 
 	[Fact]
-	public void Job8_DestroyedCockpitKillsAndReturnsToTheClassScreen() {
+	public void DestroyedCockpitKillsAndReturnsToTheClassScreen() {
 		MechController me = Spawn();
 		me.damageCockpit.TakeDamage(100, "Bob");
 		Host.Frame();

@@ -1,11 +1,11 @@
-// Jobs 9 (HUD), 10 (chat and event log) and 11 (effects), and the rules they rest on.
+// The HUD, chat and the event log, effects, and the rules they rest on.
 using System.Linq;
 using UnityEngine;
 using Xunit;
 
 public class MatchTests : Play {
 	[Fact]
-	public void Job9_HudFollowsTheMechAndShowsTheTarget() {
+	public void HudFollowsTheMechAndShowsTheTarget() {
 		MechController me = Spawn();
 		MechController bob = Enemy("Bob", 40, 80);
 		me.damageCockpit.TakeDamage(75, "Bob");
@@ -37,7 +37,7 @@ public class MatchTests : Play {
 	}
 
 	[Fact]
-	public void Job10_ChatReachesEveryoneAndPlayersComeAndGo() {
+	public void ChatReachesEveryoneAndPlayersComeAndGo() {
 		Spawn();
 		Logic logic = Find<Logic>();
 		MechController bob = Enemy("Bob", 40, 80);
@@ -72,7 +72,7 @@ public class MatchTests : Play {
 	static ParticleSystem Effect(string name) { return Object.FindObjectsOfType<ParticleSystem>().Single(p => p.name == name + "(Clone)"); }
 
 	[Fact]
-	public void Job11_SmokeFireAndAFlickeringMuzzleFlashThatSwitchesOff() {
+	public void SmokeFireAndAFlickeringMuzzleFlashThatSwitchesOff() {
 		MechController me = Spawn();
 		me.damageCockpit.TakeDamage(85, "Bob");
 		Host.Play(0.1f);

@@ -1,4 +1,4 @@
-// Jobs 4 to 6: the mech class, the loadout, piloting.
+// The mech class, the loadout, piloting.
 using UnityEngine;
 using Xunit;
 using Object = UnityEngine.Object;

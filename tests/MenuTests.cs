@@ -1,4 +1,4 @@
-// Jobs 1 to 3: start-up and ads, the main menu, the lobby.
+// Start-up and ads, the main menu, the lobby.
 using System;
 using System.Linq;
 using UnityEngine;
